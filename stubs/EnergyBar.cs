@@ -1,6 +1,7 @@
-// Stand-in for Energy Bar Toolkit's EnergyBar, the heart meter: the value that it shows. Nothing is drawn.
+// Stand-in for Energy Bar Toolkit's meter.
 using UnityEngine;
 
 public class EnergyBar : MonoBehaviour
 {
+	public int	valueCurrent;
 }

@@ -1,12 +1,12 @@
-// Stand-in for NGUI's widgets: what a label says and which sprite a sprite shows. Nothing is drawn.
+// Stand-in for NGUI's widgets.
 using UnityEngine;
 
 public class UILabel : MonoBehaviour
 {
-	public string			text;
+	public string	text;
 }
 
 public class UISprite : MonoBehaviour
 {
-	public string			spriteName;
+	public string	spriteName;
 }

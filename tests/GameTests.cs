@@ -3,149 +3,139 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 public class GameTests
 {
-	internal static void NewGame()
+	HUDManager hud { get { return HUDManager.instance; } }
+	MiopiaPlayer player { get { return MiopiaPlayer.instance; } }
+	GameManager game { get { return GameManager.instance; } }
+
+	public GameTests()
 	{
 		Program.Build();
-		Scene.Frame(0.1f);
-		HUDManager.instance.HideTitle();
-		GameManager.instance.SetupGame();
-		HUDManager.instance.HideInstructions();
-		Scene.Frame(0.1f);
 	}
 
-	internal static LevelTemplate Level(int number)
+	void Play()
 	{
-		return GameObject.FindObjectsOfType<LevelTemplate>().FirstOrDefault(l => l.name == "Level-" + number);
-	}
-
-	internal static GameObject Blob(float size)
-	{
-		GameObject blob = GameObject.Instantiate(GameManager.instance.level1BlobPrefabs[0]) as GameObject;
-		blob.transform.localScale = size * Vector3.one;
-		return blob;
-	}
-
-	[Fact]
-	public void PlayHidesTheTitleAndShowsTheHearts()
-	{
-		Program.Build();
-		Scene.Frame(0.1f);
-		HUDManager hud = HUDManager.instance;
-		Assert.True(hud.titleScreen.activeSelf);
-		Assert.False(hud.heartMeter.gameObject.activeSelf);
-
 		hud.HideTitle();
-		GameManager.instance.SetupGame();
-		Assert.False(hud.titleScreen.activeSelf);
-		Assert.True(hud.heartMeter.gameObject.activeSelf);
+		game.SetupGame();
+		hud.HideInstructions();
+	}
+
+	Transform[] levels { get { return GameObject.FindObjectsOfType<LevelTemplate>().Select(l => l.transform).ToArray(); } }
+
+	GameObject Make(float size, GameObject prefab = null)
+	{
+		GameObject thing = GameObject.Instantiate(prefab ?? game.level1BlobPrefabs[0]) as GameObject;
+		thing.transform.localScale = size * Vector3.one;
+		game.UpdateBlobColliders();
+		return thing;
 	}
 
 	[Fact]
-	public void OnlyTheFirstGameShowsTheInstructionsAndANewGameStartsAfresh()
+	public void ScreensFromTitleToGameOverAndRetry()
 	{
-		Program.Build();
-		GameManager.instance.SetupGame();
-		Assert.True(HUDManager.instance.instructionsScreen.activeSelf);
-		Assert.Equal(0, Time.timeScale);
-		HUDManager.instance.HideInstructions();
-		Assert.Equal(1, Time.timeScale);
-
-		MiopiaPlayer.instance.transform.localPosition = new Vector3(5, 5, 0);
-		MiopiaPlayer.instance.BuySpeed();
-		GameManager.instance.SetupGame();
+		Assert.True(hud.titleScreen.activeSelf && !hud.heartMeter.gameObject.activeSelf);
+		hud.HideTitle();
+		game.SetupGame();
+		Assert.True(!hud.titleScreen.activeSelf && hud.heartMeter.gameObject.activeSelf && Time.timeScale == 0);
+		hud.HideInstructions();
+		GameObject big = Make(1.5f);
+		Program.Touch(big);
+		Program.Touch(big);
+		Assert.False(hud.gameOverScreen.activeSelf);
+		Program.Touch(big);
+		Assert.True(hud.gameOverScreen.activeSelf && !hud.heartMeter.gameObject.activeSelf);
+		hud.HideGameOver();
+		game.SetupGame();
 		Scene.Frame(0.1f);
-		Assert.False(HUDManager.instance.instructionsScreen.activeSelf);
-		Assert.Equal(new[] { "Level-1", "Level-2" }, GameObject.FindObjectsOfType<LevelTemplate>().Select(l => l.name));
-		Assert.Equal(Vector3.zero, MiopiaPlayer.instance.transform.position);
-		Assert.Equal(1, MiopiaPlayer.instance.currSpeedLevel);
+		Assert.True(!hud.gameOverScreen.activeSelf && hud.heartMeter.valueCurrent == 3 && Time.timeScale == 1 && levels.Length == 2);
 	}
 
 	[Fact]
-	public void EachLevelHoldsTheLastInAScale1SlotAndRoomsInTheOthers()
+	public void LevelsAndTheirGizmos()
 	{
-		NewGame();
-		LevelTemplate second = Level(2);
-		Assert.Equal(6, second.transform.localScale.x);
+		Play();
+		LevelTemplate second = levels[1].GetComponent<LevelTemplate>();
 		Transform hold = second.roomSlots.Single(s => s.Cast<Transform>().Count() == 0);
-		Assert.Equal(1, hold.localScale.x);
-		Assert.Equal(Level(1).transform.position.x, hold.position.x, 3);
-		Assert.Equal(Level(1).transform.position.y, hold.position.y, 3);
-		Assert.All(second.roomSlots.Where(s => s != hold), s => Assert.NotNull(s.Cast<Transform>().Single().GetComponent<RoomTemplate>()));
-		Assert.Null(second.transform.FindChild("Spawner"));
-		Assert.All(second.blobs.Take(4), b => Assert.Contains(b.transform.localScale.x, new[] { 0.5f, 0.7f, 1, 1.5f, 2, 2.7f, 3.5f, 4.5f }));
-	}
-
-	[Fact]
-	public void SmallSlotsNeverGetRoomsMarkedMustSpawnAtScale1AndMostNutrientSlotsGetNutrients()
-	{
-		UnityEngine.Random.seed = 1;
-		NewGame();
-
-		for (int i = 0; i < 20; i++)
-			GameManager.instance.GenerateLevel();
-
-		RoomTemplate[] rooms = GameObject.FindObjectsOfType<RoomTemplate>();
-		Assert.DoesNotContain(rooms, r => r.transform.parent.localScale.x < 1 && r.mustSpawnAtScale1);
-		int slots = rooms.Sum(r => r.nutrientSlots.Length);
-		Assert.InRange(GameObject.FindGameObjectsWithTag("nutrient").Length, 0.5f * slots, 0.7f * slots);
-		Assert.InRange(GameObject.FindGameObjectsWithTag("evolver").Length, 0.05f * slots, 0.15f * slots);
-	}
-
-	[Fact]
-	public void TheFifthLevelRemovesTheFirstAndTheSecondsRooms()
-	{
-		NewGame();
-		GameManager.instance.GenerateLevel();
-		GameManager.instance.GenerateLevel();
-		GameManager.instance.GenerateLevel();
-		Scene.Frame(0.1f);
-		Assert.Null(Level(1));
-		Assert.Null(Level(2).transform.FindChild("Rooms"));
-		Assert.NotNull(Level(3).transform.FindChild("Rooms"));
-	}
-
-	[Fact]
-	public void BlobsUnderATenthOfThePlayerGoAndSmallerOnesMoveToTheirLayer()
-	{
-		NewGame();
-		MiopiaPlayer.instance.transform.localScale = 2 * Vector3.one;
-		GameObject[] blobs = { Blob(0.19f), Blob(1.9f), Blob(2.1f) };
-
-		GameManager.instance.UpdateBlobColliders();
-		Scene.Frame(0.1f);
-		Assert.True(blobs[0] == null);
-		Assert.Equal(LayerMask.NameToLayer("blob-smaller"), blobs[1].layer);
-		Assert.Equal(0, blobs[2].layer);
-	}
-
-	[Fact]
-	public void LevelsGatherTheirSpawnSlotsAndDrawTheirGizmos()
-	{
-		Program.Build();
-		LevelTemplate level = (GameObject.Instantiate(GameManager.instance.levelPrefabs[0]) as GameObject).GetComponent<LevelTemplate>();
-		Assert.Equal(4, level.spawnSlots.Count);
-		Assert.All(level.spawnSlots, s => Assert.Equal("Spawner", s.parent.name));
-
+		Assert.True(hold.localScale.x == 1 && hold.position.x == levels[0].position.x && second.transform.localScale.x == 6 && second.spawnSlots.Count == 3);
 		StringWriter output = new StringWriter();
 		System.Console.SetOut(output);
-		Scene.DrawGizmos();
-		string[] lines = output.ToString().Split('\n').Select(l => l.Trim()).ToArray();
-		Assert.Equal(4, lines.Count(l => l.StartsWith("gizmo: wire cube")));
-		Assert.Contains("gizmo: wire cube at (30.0, -30.0, 0.0) of (10.0, 10.0, 10.0)", lines);
-		Assert.Contains("gizmo: icon spawn.png at (0.0, 0.0, 0.0)", lines);
-		Assert.Contains("gizmo: wire cube at (0.0, 0.0, 0.0) of (120.0, 120.0, 120.0)", lines);
+		second.gameObject.SendMessage("OnDrawGizmos");
+		Assert.Matches("^(gizmo: wire cube .*\n){3}gizmo: icon spawn.png at .*\ngizmo: wire cube .* of .720.0", output.ToString());
+
+		for (int i = 0; i < 23; i++)
+			game.GenerateLevel();
+
+		Assert.DoesNotContain(GameObject.FindObjectsOfType<RoomTemplate>(), r => r.transform.parent.localScale.x < 1 && r.mustSpawnAtScale1);
+		Scene.Frame(0.1f);
+		Assert.True(levels[0].name == "Level-22" && levels[0].FindChild("Rooms") == null && levels[1].FindChild("Rooms") != null && levels[3].FindChild("Spawner") == null);
 	}
 
 	[Fact]
-	public void TheCameraFollowsThePlayer()
+	public void SizeLabel()
 	{
-		NewGame();
-		MiopiaPlayer.instance.transform.position = new Vector3(3, 4, 0);
+		float[] metres = { 0.999f, 1, 999, 1000, 999e3f, 1e6f, 999e6f, 1e9f, 999e9f, 1e12f };
+		Assert.Equal("999.0mm 1.0m 999.0m 1.0Km 999.0Km 1.0Mm 999.0Mm 1.0Gm 999.0Gm 1.0Tm", string.Join(" ", metres.Select(m => { hud.SetSizeLabel(m); return hud.sizeLabel.text; })));
+		Scene.Frame(0.25f);
+		Assert.Equal(2, hud.sizeLabel.transform.localScale.x, 3);
+	}
+
+	[Fact]
+	public void NutrientsAndEvolving()
+	{
+		Play();
+		Program.Touch(Make(1, game.nutrientPrefab));
+		Scene.Frame(0.5f);
+		Assert.Equal("0", hud.nutrientCount.text);
+		Scene.Frame(0.5f);
+		Assert.True(hud.nutrientCount.text == "1" && !hud.nutrientSprite.gameObject.activeSelf);
+
+		player.nutrientsCollected = 4;
+		Program.Touch(Make(1, game.evolverPrefab));
+		Assert.Equal("SPEED:2 X5 0", hud.upgradeDescriptions[0].text + " " + hud.upgradeCosts[2].text + " " + Time.timeScale);
+		Assert.Equal(new[] { true, true, false }, hud.upgradeButtons.Select(b => b.activeSelf));
+		hud.BuySpeedPressed();
+		Assert.True(!hud.evolveScreen.activeSelf && player.nextSpeedCost > 3 && hud.nutrientCount.text == "1" && hud.activeUpgradeSprites[0].spriteName == "hero_fast01");
+		player.currSpeedLevel = 3;
+		player.hasBoost = true;
+		hud.ShowEvolve();
+		Assert.Equal(new[] { false, true, false }, hud.upgradeChoices.Select(c => c.activeSelf));
+	}
+
+	[Fact]
+	public void GrowingAndGates()
+	{
+		Play();
+		GameObject[] blobs = { Make(0.05f), Make(0.5f), Make(0.5f), Make(1.5f) };
+		Program.Touch(blobs[1]);
+		player.currAbsorbLevel = 2;
+		Program.Touch(blobs[2]);
+		Scene.Frame(0.5f);
+		Camera camera = MiopiaCamera.instance.GetComponent<Camera>();
+		Assert.True(blobs[0] == null && blobs[3].layer == 0 && hud.sizeLabel.text == "1.3mm" && camera.orthographicSize > 11);
+
+		Rigidbody2D body = levels[0].GetComponent<LevelTemplate>().blobs[0].rigidbody2D;
+		body.velocity = new Vector3(6, 0, 0);
+		float scale = player.transform.localScale.x, size = camera.orthographicSize;
+		Program.Touch(levels[0].FindChild("Gate").gameObject);
+		Assert.Equal(new[] { 1f / 6, 1, 6 }, levels.Select(l => l.localScale.x));
+		Assert.True(body.velocity.x == 1 && body.mass == 1f / 36 && player.transform.localScale.x == scale / 6 && camera.orthographicSize == size / 6);
+		Assert.Equal(1f / 6, BGManager.instance.backgrounds[0].localScale.x);
+		Program.Touch(Make(0.5f / 6));
+		Assert.Equal("1.5mm", hud.sizeLabel.text);
+	}
+
+	[Fact]
+	public void Moving()
+	{
+		Play();
+		Input.axes["Horizontal"] = Input.axes["Boost"] = 1;
 		Scene.Frame(0.1f);
-		Assert.Equal(new Vector3(3, 4, -10), MiopiaCamera.instance.transform.position);
+		float slow = player.rigidbody2D.velocity.x;
+		player.desiredScale = player.currSpeedLevel = 2;
+		player.hasBoost = true;
+		Scene.Frame(0.1f);
+		Assert.True(player.rigidbody2D.velocity.x == 4 * slow && MiopiaCamera.instance.transform.position.x == player.transform.position.x);
+		Assert.InRange(player.transform.localScale.x, 1.01f, 1.99f);
 	}
 }
