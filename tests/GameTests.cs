@@ -8,6 +8,7 @@ public class GameTests
 	HUDManager hud { get { return HUDManager.instance; } }
 	MiopiaPlayer player { get { return MiopiaPlayer.instance; } }
 	GameManager game { get { return GameManager.instance; } }
+	Transform[] levels { get { return GameObject.FindObjectsOfType<LevelTemplate>().Select(l => l.transform).ToArray(); } }
 
 	public GameTests()
 	{
@@ -20,8 +21,6 @@ public class GameTests
 		game.SetupGame();
 		hud.HideInstructions();
 	}
-
-	Transform[] levels { get { return GameObject.FindObjectsOfType<LevelTemplate>().Select(l => l.transform).ToArray(); } }
 
 	GameObject Make(float size, GameObject prefab = null)
 	{
